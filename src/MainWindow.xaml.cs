@@ -74,8 +74,21 @@ namespace WpfApp1
 
 
             // Port 301 is fixed; only the network id comes from the text box, so the address is
-            // rebuilt on every click, even when the click disconnects.
-            addr = new AmsAddress(s, 301);
+            // rebuilt on every click, even when the click disconnects. A malformed id is written to
+            // the console and only stops a connect.
+            try
+            {
+                addr = new AmsAddress(s, 301);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error: ");
+                Console.WriteLine(ex.Message);
+                if (!tcClient.IsConnected)
+                {
+                    return;
+                }
+            }
 
             if(tcClient.IsConnected)
             {
