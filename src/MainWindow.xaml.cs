@@ -57,8 +57,11 @@ namespace WpfApp1
         // Called when background worker has finished.
         private void adsCommunication_Complete(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Restart background worker
-            adsCommunication.RunWorkerAsync();
+            // Restart background worker while the connection is open
+            if (tcClient.IsConnected)
+            {
+                adsCommunication.RunWorkerAsync();
+            }
         }
 
         // Called if the ADS State changes
@@ -92,8 +95,8 @@ namespace WpfApp1
 
             if(tcClient.IsConnected)
             {
-                // Disconnecting neither cancels nor stops the worker, and isStarted stays true
-                // once set, so the loop keeps cycling.
+                // The worker is not restarted once the connection is closed, so the loop stops;
+                // isStarted stays true once set.
                 tcClient.Disconnect();
                 BConnect.Content = "Connect";
             }
@@ -124,8 +127,8 @@ namespace WpfApp1
             // If the ADS connection is opened, start the communication
             if (tcClient != null && tcClient.IsConnected)
             {
-                // isStarted is never reset to false, so a later lost connection does not send the
-                // loop back to idle.
+                // isStarted is never reset to false; a lost connection ends the loop when the
+                // worker completes.
                 isStarted = true;
             }
 
