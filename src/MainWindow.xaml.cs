@@ -52,6 +52,15 @@ namespace WpfApp1
 
             //Assign the Connect click event
             BConnect.Click += new RoutedEventHandler(adsCommunication_Connect);
+
+            // Release the ADS client when the window closes
+            Closed += new EventHandler(MainWindow_Closed);
+        }
+
+        // Called when the window is closed
+        private void MainWindow_Closed(object sender, EventArgs e)
+        {
+            tcClient.Dispose();
         }
 
         // Called when background worker has finished.

@@ -45,7 +45,7 @@ namespace TwinCAT.Ads
         }
     }
 
-    public class TcAdsClient
+    public class TcAdsClient : IDisposable
     {
         private string netId;
         private int port;
@@ -64,6 +64,14 @@ namespace TwinCAT.Ads
         public void Disconnect()
         {
             SetConnected(false);
+        }
+
+        public void Dispose()
+        {
+            if (IsConnected)
+            {
+                Disconnect();
+            }
         }
 
         private void SetConnected(bool connected)
