@@ -82,7 +82,6 @@ namespace WpfApp1
         // Connect/Disconnect
         private void adsCommunication_Connect(object sender, RoutedEventArgs e)
         {
-            String s = FadsAdr.Text;
 
 
             // Port 301 is fixed; only the network id comes from the text box, so the address is
@@ -90,7 +89,7 @@ namespace WpfApp1
             // the console and only stops a connect.
             try
             {
-                addr = new AmsAddress(s, 301);
+                addr = new AmsAddress(FadsAdr.Text, 301);
             }
             catch (Exception ex)
             {
